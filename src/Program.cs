@@ -39,10 +39,20 @@ namespace WMSUpdater
             // Check if any process is running with the name of the main application
             foreach (Process process in Process.GetProcessesByName(Path.GetFileNameWithoutExtension(mainAppPath)))
             {
-                // Check the path to ensure it's the right process
-                if (process.MainModule.FileName == mainAppPath)
+                using (process)
                 {
-                    return true;
+                    try
+                    {
+                        // Check the path to ensure it's the right process
+                        if (process.MainModule.FileName == mainAppPath)
+                        {
+                            return true;
+                        }
+                    }
+                    catch (System.ComponentModel.Win32Exception)
+                    {
+                        // The modules of another user's, an elevated or a 64-bit process can't be read: skip it
+                    }
                 }
             }
             return false;
