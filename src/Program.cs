@@ -19,10 +19,10 @@ namespace WMSUpdater
             string mainAppDirectory = Path.GetDirectoryName(mainAppPath);
 
             // Full path of the main application executable
-            string processNameToMonitor = Path.Combine(mainAppDirectory, "wafermarkingstudio.exe");
+            string mainAppExecutablePath = Path.Combine(mainAppDirectory, "wafermarkingstudio.exe");
 
             // Wait for the main application to exit
-            while (IsMainAppRunning(processNameToMonitor))
+            while (IsMainAppRunning(mainAppExecutablePath))
             {
                 System.Threading.Thread.Sleep(1000);
             }
@@ -31,7 +31,7 @@ namespace WMSUpdater
             ZipFileExtractor.ExtractAndReplaceFiles(updateZipPath, mainAppDirectory);
 
             // Restart the main application
-            Process.Start(processNameToMonitor);
+            Process.Start(mainAppExecutablePath);
         }
 
         static bool IsMainAppRunning(string mainAppPath)
